@@ -31,7 +31,7 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
         /// <param name="key">The key.</param>
         /// <param name="unescape">if set to <c>true</c> try to unsecape extracted string.</param>
         /// <returns></returns>
-        public static string ExtractJSONValue(string jsonString, string key, bool unescape)
+        public static string ExtractJSONValue(this string jsonString, string key, bool unescape)
         {
             StringBuilder sb = new StringBuilder();
             // Only matches a key written with no whitespace around the colon and a string value,
@@ -41,10 +41,14 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
             // A missing key makes IndexOf return -1, so reading starts at key.Length - 1 instead
             // of failing.
             int start = jsonString.IndexOf(key) + key.Length;
-            // Stops at the first quote, so an escaped quote inside the value ends it early; no
-            // closing quote runs past the end and throws.
+            // Stops at the first unescaped quote; an escape is copied with the char after it, so
+            // \" stays in the value. No closing quote runs past the end and throws.
             while (!jsonString[start].Equals('\"'))
-            { sb.Append(jsonString[start++]); }
+            {
+                if (jsonString[start].Equals('\\'))
+                { sb.Append(jsonString[start++]); }
+                sb.Append(jsonString[start++]);
+            }
 
             if (unescape)
             { sb = new StringBuilder(JSONUnescape(sb.ToString())); }

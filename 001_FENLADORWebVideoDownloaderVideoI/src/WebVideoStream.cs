@@ -57,7 +57,23 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
             /// </summary>
             FetchingStreamVideoUri = 1,
             ExtractingStreamVideoInformation = 2,
-            ExtractingVideoFileUri = 3
+            ExtractingVideoFileUri = 3,
+            /// <summary>
+            /// Plugin instance created
+            /// </summary>
+            Initialized = 4,
+            /// <summary>
+            /// Fetching video information
+            /// </summary>
+            GettingInfo = 5,
+            /// <summary>
+            /// Video information fetched
+            /// </summary>
+            GotInfo = 6,
+            /// <summary>
+            /// Video information extracted
+            /// </summary>
+            Ready = 7
         }
         #endregion
 
