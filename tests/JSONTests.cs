@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using FENLADOR.WebVideoDownloader.VideoInfoManager;
 using Xunit;
 
@@ -13,6 +14,7 @@ namespace WebVideoDownloader.Tests
         {
             Assert.Equal("Café \"Nord\"", Details.ExtractJSONValue("title", true));
             Assert.Equal("http://a/b" + Environment.NewLine + "c", Details.ExtractJSONValue("link", true));
+            Assert.Throws<KeyNotFoundException>(() => Details.ExtractJSONValue("description", true));
         }
 
         [Fact]

@@ -25,7 +25,8 @@ namespace WebVideoDownloader.Tests
 
     /// <summary>
     /// Plugins loaded as the program loads them: from the current folder, here a fresh one that
-    /// holds the plugin's DLL and this assembly's; the Indavideo site is the stand-in, as proxy.
+    /// holds the plugin's DLL, this assembly's and a native one; the Indavideo site is the stand-in,
+    /// as proxy.
     /// </summary>
     public class LoadedPlugins : IDisposable
     {
@@ -37,6 +38,7 @@ namespace WebVideoDownloader.Tests
             string folder = Directory.CreateTempSubdirectory("plugins").FullName;
             foreach (string dll in new[] { typeof(IndaVideoStream).Assembly.Location, typeof(LoadedPlugins).Assembly.Location })
             { File.Copy(dll, Path.Combine(folder, Path.GetFileName(dll))); }
+            File.WriteAllText(Path.Combine(folder, "native.dll"), "not a managed assembly");
             string before = Environment.CurrentDirectory;
             Environment.CurrentDirectory = folder;
             try { Manager.LoadPlugins(); }
@@ -106,6 +108,9 @@ namespace WebVideoDownloader.Tests
             Assert.Equal("http://files.indavideo.hu/8f3a6c01d2/kis-kacsa.flv", vi.VideoFileURI);
             Assert.Equal(new[] { WebVideoStream.VideoObjectStatus.GettingInfo, WebVideoStream.VideoObjectStatus.GotInfo,
                 WebVideoStream.VideoObjectStatus.Ready }, statuses);
+            // The "é" of "és" is split between the first two 128-byte reads of the details.
+            Assert.Equal("Séta a város fényei között, éjjel, a hídtól a régi térig, és vissza a folyóparton.",
+                WebVideoStream.Create("http://indavideo.hu/video/city-lights", manager).GetVideoInformation().VideoDescription);
         }
 
         [Fact]

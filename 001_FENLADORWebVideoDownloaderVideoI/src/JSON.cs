@@ -38,9 +38,10 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
             // e.g. "title":"abc".
             key = "\"" + key + "\":\"";
 
-            // A missing key makes IndexOf return -1, so reading starts at key.Length - 1 instead
-            // of failing.
-            int start = jsonString.IndexOf(key) + key.Length;
+            int start = jsonString.IndexOf(key);
+            if (start < 0)
+            { throw new KeyNotFoundException(string.Format("Key {0} not found.", key)); }
+            start += key.Length;
             // Stops at the first unescaped quote; an escape is copied with the char after it, so
             // \" stays in the value. No closing quote runs past the end and throws.
             while (!jsonString[start].Equals('\"'))

@@ -46,13 +46,18 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
                 Assembly assembly;
                 try
                 {
-                    // One unloadable DLL stops the whole scan; plugins from earlier files stay in
-                    // the list.
                     assembly = Assembly.LoadFile(file.FullName);
                 }
-                catch
+                catch (BadImageFormatException)
                 {
-                    throw new InvalidDataException(string.Format("Assembly {0} could not been loaded.", file.Name));
+                    // A native or otherwise non-managed DLL holds no plugins and is skipped.
+                    continue;
+                }
+                catch (Exception ex)
+                {
+                    // Any other unloadable DLL stops the whole scan; plugins from earlier files
+                    // stay in the list.
+                    throw new InvalidDataException(string.Format("Assembly {0} could not been loaded.", file.Name), ex);
                 }
 	//Uses System.Linq 
                 var plugins = from p in assembly.GetTypes()

@@ -229,6 +229,8 @@ namespace FENLADOR.WebVideoDownloader.Plugins
 
             int _read = 0;
             byte[] _buffer = new byte[128];
+            Decoder _decoder = Encoding.UTF8.GetDecoder();
+            char[] _chars = new char[Encoding.UTF8.GetMaxCharCount(_buffer.Length)];
 
             try
             {
@@ -244,15 +246,16 @@ namespace FENLADOR.WebVideoDownloader.Plugins
 
             Stream _stream = _response.GetResponseStream();
 
-            // Reads 128 bytes at a time until Read returns 0; the last pass appends an empty
-            // string.
+            // Reads 128 bytes at a time until Read returns 0; the decoder keeps a character split
+            // between two reads until its last bytes come, and the last pass flushes it.
             do
             {
                 _read = _stream.Read(_buffer, 0, _buffer.Length);
-                _result.Append(Encoding.UTF8.GetString(_buffer, 0, _read));
+                _result.Append(_chars, 0, _decoder.GetChars(_buffer, 0, _read, _chars, 0, _read == 0));
             }
             while (_read > 0);
 
+            _response.Close();
             return _result.ToString();
         }
 

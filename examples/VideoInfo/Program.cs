@@ -8,7 +8,7 @@ pluginManager.LoadPlugins();
 
 foreach (string arg in args)
 {
-    string uri = arg.StartsWith("http://") ? arg : "http://" + arg;
+    string uri = arg.StartsWith("http://") || arg.StartsWith("https://") ? arg : "http://" + arg;
     Console.WriteLine(uri);
     try
     {

@@ -17,7 +17,7 @@ namespace IndavideoSite
         static readonly Video[] Catalogue =
         {
             new Video("kis-kacsa", "8f3a6c01d2", "Kis kacsa fürdik", "Egy kacsa úszik a tóban.\r\nMásodik sor.", "kis-kacsa.flv"),
-            new Video("city-lights", "51b7e9a4c0", "City \"Lights\" at night", "A walk through the city.", "city-lights.mp4"),
+            new Video("city-lights", "51b7e9a4c0", "City \"Lights\" at night", "Séta a város fényei között, éjjel, a hídtól a régi térig, és vissza a folyóparton.", "city-lights.mp4"),
         };
 
         const string DetailsPath = "/SYm0json.php/player.playerHandler.getVideoData/";
@@ -113,7 +113,7 @@ namespace IndavideoSite
         }
 
         /// <summary>
-        /// Writes "key":"value" as the details service does: no spaces, non-ASCII as \uXXXX, / as \/.
+        /// Writes "key":"value" as the details service does: no spaces, / as \/, non-ASCII as UTF-8.
         /// </summary>
         static string Pair(string key, string value)
         {
@@ -123,7 +123,7 @@ namespace IndavideoSite
                 if (c == '"' || c == '\\' || c == '/') sb.Append('\\').Append(c);
                 else if (c == '\r') sb.Append("\\r");
                 else if (c == '\n') sb.Append("\\n");
-                else if (c < 32 || c > 126) sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else if (c < 32) sb.Append("\\u").Append(((int)c).ToString("x4"));
                 else sb.Append(c);
             }
             return sb.Append('"').ToString();

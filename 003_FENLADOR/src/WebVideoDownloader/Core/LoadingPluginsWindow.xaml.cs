@@ -28,6 +28,9 @@ namespace FENLADOR.WebVideoDownloader.Core {
 		private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
 			// Raised on the UI thread; the main window is shown before this one closes so the
 			// application never has zero open windows and does not shut down.
+			if( e.Error != null ) {
+				MessageBox.Show( e.Error.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Exclamation );
+			}
 			Dispatcher.Invoke( new Action( () => { new MainWindow( pluginManager ).Show(); this.Close(); } ) );
 		}
 
@@ -35,13 +38,9 @@ namespace FENLADOR.WebVideoDownloader.Core {
 		/// This method does the actual loading of the plugins.
 		/// </summary>
 		private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e) {
-			// The loading work is marshalled back onto the UI thread, so the window stays
-			// unresponsive while plugins load; the worker only defers the work until after the
-			// constructor returns.
-			Dispatcher.Invoke( new Action( () => {
-				pluginManager = new StreamExtractorPluginManager();
-				pluginManager.LoadPlugins();
-			} ) );
+			// Runs on the worker thread, so the window stays responsive while plugins load.
+			pluginManager = new StreamExtractorPluginManager();
+			pluginManager.LoadPlugins();
 		}
 	}
 }

@@ -67,7 +67,7 @@ namespace FENLADOR.WebVideoDownloader.Core {
 				MessageBox.Show( "Please enter a video URL", "Video URL", MessageBoxButton.OK, MessageBoxImage.Exclamation );
 			}
 			else {
-				if (!tbAddVideo.Text.StartsWith("http://")) {
+				if (!tbAddVideo.Text.StartsWith("http://") && !tbAddVideo.Text.StartsWith("https://")) {
 					tbAddVideo.Text = tbAddVideo.Text.Insert(0, "http://");
 				}
 
@@ -128,9 +128,8 @@ namespace FENLADOR.WebVideoDownloader.Core {
 			VideoInformation vi;
 			try {
 				vi = webVideoStream.GetVideoInformation();
-				// Opens the save dialog from the worker thread; an empty path means the user
-				// cancelled.
-				vi.LocalPath = GetLocalPath( GetRemoteFileName( vi.VideoFileURI ) );
+				// Opens the save dialog on the UI thread; an empty path means the user cancelled.
+				vi.LocalPath = (string)Dispatcher.Invoke( new Func<string, string>( GetLocalPath ), GetRemoteFileName( vi.VideoFileURI ) );
 				if( vi.LocalPath == string.Empty ) {
 					e.Result = false;
 					return;
@@ -203,11 +202,14 @@ namespace FENLADOR.WebVideoDownloader.Core {
 		/// What to do when the file download is complete.
 		/// </summary>
 		private void WebC_DownloadFileCompleted( object sender, AsyncCompletedEventArgs e ) {
-			// A cancel leaves the current item at the head of the list, so pressing Start again
-			// restarts that file from the beginning.
-			if( e.Cancelled ) {
+			// A cancel or a failed download leaves the current item at the head of the list, so
+			// pressing Start again restarts that file from the beginning.
+			if( e.Cancelled || e.Error != null ) {
 				TaskbarItemInfo.ProgressState = System.Windows.Shell.TaskbarItemProgressState.None;
 				ButtonDownload_Click( webc, null );
+				if( !e.Cancelled ) {
+					tbkStatus.Text = "Download failed: " + e.Error.Message;
+				}
 				return;
 			}
 

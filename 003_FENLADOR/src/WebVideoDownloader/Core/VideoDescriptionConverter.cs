@@ -38,7 +38,7 @@ namespace FENLADOR.WebVideoDownloader.Core {
 				// words; a single word longer than the width still gets a line to itself.
 				if( chars >= countLines ) {
 					returnString.AppendLine();
-					chars = 0;
+					chars = split[i].Length + 1;
 				}
 
 				returnString.Append( split[i] + " " );
