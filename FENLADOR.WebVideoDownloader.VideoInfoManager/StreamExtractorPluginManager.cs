@@ -82,8 +82,8 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
                     PluginInfo pluginInfo = new PluginInfo();
 
                     // Only the first pattern attribute is used when several are present.
-                    var surm = streamInfos[0] as StreamUriPatternAttribute;
-                    pluginInfo.UriPatterns = surm.StreamUriPatterns;
+                    var streamUriPattern = streamInfos[0] as StreamUriPatternAttribute;
+                    pluginInfo.UriPatterns = streamUriPattern.StreamUriPatterns;
 
                     var pluginAuthorInfos = plugin.GetCustomAttributes(pluginAuthorInfoType, true);
                     if (pluginAuthorInfos != null && pluginAuthorInfos.Length > 0)

@@ -22,9 +22,9 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
         /// </summary>
         private string videoFileURI;
         /// <summary>
-        /// The video thumbail URI.
+        /// The video thumbnail URI.
         /// </summary>
-        private string videoThumbailURI;
+        private string videoThumbnailURI;
         /// <summary>
         /// The video description.
         /// </summary>
@@ -45,9 +45,9 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
         }
 
         /// <summary>
-        /// The has changed event handler.
+        /// The property changed event handler.
         /// </summary>
-        private PropertyChangedEventHandler hasChangedEventHandler;
+        private PropertyChangedEventHandler propertyChangedEventHandler;
         /// <summary>
         /// Occurs when [property changed].
         /// </summary>
@@ -58,7 +58,7 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
                 // Lock-free add: the combined delegate is swapped in only if no other thread
                 // changed the field since it was read, otherwise the loop retries with the newer
                 // value.
-                var handler = hasChangedEventHandler;
+                var handler = propertyChangedEventHandler;
                 PropertyChangedEventHandler p;
                 do
                 {
@@ -66,7 +66,7 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
                     var copy = (PropertyChangedEventHandler)Delegate.Combine(p, value);
                     // CompareExchange returns the value it found; when that differs from p another
                     // thread won the race and the combine is redone.
-                    handler = System.Threading.Interlocked.CompareExchange(ref hasChangedEventHandler, copy, p);
+                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedEventHandler, copy, p);
                 }
                 while (handler != p);
             }
@@ -75,13 +75,13 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
             {
                 // Same retry loop as add, so a concurrent add and remove cannot lose either
                 // change.
-                var handler = hasChangedEventHandler;
+                var handler = propertyChangedEventHandler;
                 PropertyChangedEventHandler p;
                 do
                 {
                     p = handler;
                     var copy = (PropertyChangedEventHandler)Delegate.Remove(p, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref hasChangedEventHandler, copy, p);
+                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChangedEventHandler, copy, p);
                 }
                 while (handler != p);
             }
@@ -137,12 +137,10 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
         /// <value>The video thumbnail URI.</value>
         public string VideoThumbnailURI
         {
-            // The backing field keeps its own spelling while the property and notification name
-            // use VideoThumbnailURI; bindings must use the property name.
-            get { return videoThumbailURI; }
+            get { return videoThumbnailURI; }
             set
             {
-                videoThumbailURI = value;
+                videoThumbnailURI = value;
                 NotifyPropertyChanged("VideoThumbnailURI");
             }
         }
@@ -183,9 +181,9 @@ namespace FENLADOR.WebVideoDownloader.VideoInfoManager
         {
             // The field is read twice, so a handler removed on another thread between the check
             // and the call can still be invoked or leave null.
-            if (hasChangedEventHandler != null)
+            if (propertyChangedEventHandler != null)
             {
-                hasChangedEventHandler(this, new PropertyChangedEventArgs(info));
+                propertyChangedEventHandler(this, new PropertyChangedEventArgs(info));
             }
         }
     }

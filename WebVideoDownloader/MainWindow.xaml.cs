@@ -96,7 +96,7 @@ namespace FENLADOR.WebVideoDownloader.Core {
 				return;
 			}
 			else if(e.Result is VideoInformation) {
-				Dispatcher.Invoke( new Action<VideoInformation>( AddVideoToTheList ), new object[] { (VideoInformation)e.Result } );
+				Dispatcher.Invoke( new Action<VideoInformation>( AddVideoToTheList ), new object[] { e.Result } );
 				return;
 			}
 			// Reached when the worker threw past its handlers, leaving Result unset, or returned
